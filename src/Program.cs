@@ -30,6 +30,7 @@ namespace Osu_MemoryApi
 
             // Plugin loop thread
             Thread t = new Thread(loopPlugin);
+            t.IsBackground = true;
             t.Start();
 
             foreach (IPlugin p in plugin.plugins)
@@ -42,6 +43,7 @@ namespace Osu_MemoryApi
             }
 
             Thread THREAD = new Thread(DataTimeLoop);
+            THREAD.IsBackground = true;
             THREAD.Start();
 
             while (true)
@@ -99,9 +101,12 @@ namespace Osu_MemoryApi
                         try
                         {
                             // load appends to the list, so clearing first keeps each plugin from
-                            // being listed twice.
-                            plugin.removeAll();
-                            plugin.load();
+                            // being listed twice. The lock keeps loopPlugin off the list meanwhile.
+                            lock (plugin)
+                            {
+                                plugin.removeAll();
+                                plugin.load();
+                            }
                             OsuConsole.WriteLine($"Success reload plugin");
                         }
                         catch (Exception e)
@@ -186,11 +191,14 @@ namespace Osu_MemoryApi
             {
                 if (core.STATUS)
                 {
-                    foreach (IPlugin p in plugin.plugins)
+                    lock (plugin)
                     {
-                        // Passed by ref to the field, so a plugin that assigns core changes the
-                        // instance the host and later plugins use.
-                        p.looping(ref core);
+                        foreach (IPlugin p in plugin.plugins)
+                        {
+                            // Passed by ref to the field, so a plugin that assigns core changes the
+                            // instance the host and later plugins use.
+                            p.looping(ref core);
+                        }
                     }
                 }
                 Thread.Sleep(1);
@@ -198,8 +206,7 @@ namespace Osu_MemoryApi
         }
 
         /// <summary>
-        /// Both worker threads are foreground threads with endless loops, so the process keeps
-        /// running after this returns.
+        /// Both worker threads are background threads, so the process ends when this returns.
         /// </summary>
         static void Main(string[] args)
         {
