@@ -35,7 +35,8 @@ namespace Osu_MemoryApi.Tests
             string output = program.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromSeconds(20)).Result;
             Assert.True(program.WaitForExit(5000), "the program did not end");
             Assert.Equal(0, program.ExitCode);
-            return output;
+            // loopPlugin prints TEST from its own thread at any point, even between other lines.
+            return output.Replace("TEST\n", "");
         }
 
         [Fact]
