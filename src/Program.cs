@@ -8,7 +8,7 @@ namespace Osu_MemoryApi
 {
     /// <summary>
     /// Runs the whole session from the constructor. Main only constructs it, and the constructor
-    /// returns only after /exit or /stop.
+    /// returns only after /exit or /stop, or at the end of input.
     /// </summary>
     class Program
     {
@@ -25,13 +25,10 @@ namespace Osu_MemoryApi
                 
             }
             Console.WriteLine("Loading Plugin...");
+            // On a first start the plugins folder may not exist yet, and load needs it.
+            System.IO.Directory.CreateDirectory(Environment.CurrentDirectory + "/plugins/");
             plugin.load();
             Console.WriteLine($"Size plugin: {plugin.plugins.Count}");
-
-            // Plugin loop thread
-            Thread t = new Thread(loopPlugin);
-            t.IsBackground = true;
-            t.Start();
 
             foreach (IPlugin p in plugin.plugins)
             {
@@ -42,6 +39,11 @@ namespace Osu_MemoryApi
                 p.window();
             }
 
+            // Plugin loop thread, started once every plugin is enabled
+            Thread t = new Thread(loopPlugin);
+            t.IsBackground = true;
+            t.Start();
+
             Thread THREAD = new Thread(DataTimeLoop);
             THREAD.IsBackground = true;
             THREAD.Start();
@@ -51,6 +53,11 @@ namespace Osu_MemoryApi
                 Console.ForegroundColor = ConsoleColor.DarkGray;
                 Console.Write("->");
                 string command = OsuConsole.ReadLine();
+                // End of input ends the session as /exit does, without the message.
+                if (command == null)
+                {
+                    break;
+                }
                 // Commands are matched with Contains, not equality, and the first branch that
                 // matches wins. For example, "x/test/exit" runs /test.
                 if (command.Contains("/help"))
@@ -101,17 +108,27 @@ namespace Osu_MemoryApi
                         try
                         {
                             // load appends to the list, so clearing first keeps each plugin from
-                            // being listed twice. The lock keeps loopPlugin off the list meanwhile.
+                            // being listed twice. The old plugins are disabled and the new ones
+                            // enabled. The lock keeps loopPlugin off the list meanwhile.
                             lock (plugin)
                             {
+                                foreach (IPlugin p in plugin.plugins)
+                                {
+                                    p.onDisable();
+                                }
                                 plugin.removeAll();
                                 plugin.load();
+                                foreach (IPlugin p in plugin.plugins)
+                                {
+                                    p.onEnable();
+                                    p.window();
+                                }
                             }
                             OsuConsole.WriteLine($"Success reload plugin");
                         }
                         catch (Exception e)
                         {
-                            OsuConsole.WriteLineRed($"Error reload plugin");
+                            OsuConsole.WriteLineRed($"Error reload plugin: {e.Message}");
                         }
                     }
                     else
@@ -134,8 +151,8 @@ namespace Osu_MemoryApi
                 }
             }
 
-            // Reached only after /exit or /stop. It disables whatever is in the list at that
-            // moment.
+            // Reached only after /exit or /stop, or at the end of input. It disables whatever is in
+            // the list at that moment.
             foreach (IPlugin p in plugin.plugins)
             {
                 p.onDisable();

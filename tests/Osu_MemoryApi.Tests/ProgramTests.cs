@@ -21,10 +21,10 @@ namespace Osu_MemoryApi.Tests
             return dir;
         }
 
-        static Process Start()
+        static Process Start(string folder)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Osu_MemoryApi.dll"));
-            info.WorkingDirectory = PluginFolder();
+            info.WorkingDirectory = folder;
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
             return Process.Start(info);
@@ -42,7 +42,7 @@ namespace Osu_MemoryApi.Tests
         [Fact]
         public void SessionAnswersEveryCommand()
         {
-            Process program = Start();
+            Process program = Start(PluginFolder());
             program.StandardInput.Write("/help\n/test\n/plugin\n/plugin size\n/plugin list\n/plugin reload\n/cls\n/nothing\n/exit\n");
             string output = Finish(program);
 
@@ -54,10 +54,18 @@ namespace Osu_MemoryApi.Tests
             Assert.Contains("-> /plugin reload - Relaod plugin", output);
             Assert.Contains("-> Size plugin: 1\n", output);
             Assert.Contains("1 = ExamplePlugin - Description:Counts its loop calls | Author:Osu!MemoryApi | Version:1.0\n", output);
-            Assert.Contains("-> Success reload plugin\n", output);
+            Assert.Matches(@"->ExamplePlugin disabled: calls=0 DataTime=-1\nExamplePlugin enabled\nExamplePlugin window\n\[[^\]]+\]-> Success reload plugin\n", output);
             Assert.Equal(2, Regex.Matches(output, "Launcher: 0.1").Count);
             Assert.Contains("-> Error Command\n", output);
             Assert.Contains("-> End program\nExamplePlugin disabled: calls=0 DataTime=-1\n", output);
+        }
+
+        [Fact]
+        public void StartsWithoutAPluginsFolder()
+        {
+            Process program = Start(Directory.CreateTempSubdirectory().FullName);
+            program.StandardInput.Write("/exit\n");
+            Assert.Contains("Size plugin: 0\n", Finish(program));
         }
 
         [Fact]
@@ -71,7 +79,7 @@ namespace Osu_MemoryApi.Tests
             Process osu = Process.Start(Path.Combine(game, "stubs", "osu!"));
             try
             {
-                Process program = Start();
+                Process program = Start(PluginFolder());
                 program.StandardInput.Write("/test\n/plugin reload\n/plugin reload\n/plugin reload\n/plugin list\n");
                 Thread.Sleep(1500);
                 program.StandardInput.Write("/stop\n");
