@@ -1,5 +1,4 @@
 using System;
-using System.Security.AccessControl;
 
 namespace Osu_MemoryApi.console
 {
@@ -18,8 +17,6 @@ namespace Osu_MemoryApi.console
         /// </summary>
         public static void WriteLine(string txt)
         {
-            DateTime date = DateTime.UtcNow;
-
             WriteDate();
 
             Console.ForegroundColor = ConsoleColor.White;
@@ -31,8 +28,6 @@ namespace Osu_MemoryApi.console
         /// </summary>
         public static void WriteLineRed(string txt)
         {
-            DateTime date = DateTime.UtcNow;
-
             WriteDate();
 
             Console.ForegroundColor = ConsoleColor.Red;
