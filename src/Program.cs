@@ -40,13 +40,13 @@ namespace Osu_MemoryApi
             }
 
             // Plugin loop thread, started once every plugin is enabled
-            Thread t = new Thread(loopPlugin);
-            t.IsBackground = true;
-            t.Start();
+            Thread pluginThread = new Thread(loopPlugin);
+            pluginThread.IsBackground = true;
+            pluginThread.Start();
 
-            Thread THREAD = new Thread(DataTimeLoop);
-            THREAD.IsBackground = true;
-            THREAD.Start();
+            Thread dataTimeThread = new Thread(DataTimeLoop);
+            dataTimeThread.IsBackground = true;
+            dataTimeThread.Start();
 
             while (true)
             {
