@@ -227,7 +227,7 @@ namespace Osu_MemoryApi
         /// </summary>
         static void Main(string[] args)
         {
-            Program program = new Program();
+            new Program();
         }
 
         void logoStart()
